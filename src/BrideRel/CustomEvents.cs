@@ -1,0 +1,12 @@
+namespace BrideRel
+{
+    /// <summary>
+    /// Has no members beyond an empty constructor.
+    /// </summary>
+    public class CustomEvents
+    {
+        public CustomEvents()
+        {
+        }
+    }
+}
