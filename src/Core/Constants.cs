@@ -9,6 +9,11 @@ namespace Core
     public static class Constants
     {
         public const string AppId = "YOUR_APP_ID";
+
+        /// <summary>
+        /// Base address of the deal service, read once from DEALSERVICE_URL.
+        /// </summary>
+        public static readonly string DealServiceUrl = System.Environment.GetEnvironmentVariable("DEALSERVICE_URL") ?? "https://www.dealservice.example";
         public static bool NeedToUpdateNotifications = false;
         private static UserSettings _Settings;
         public static UserSettings Settings 

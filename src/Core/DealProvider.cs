@@ -14,10 +14,10 @@ namespace Core
     {
         #region Methods
 
-        private const string GetDealsUri = "https://www.dealservice.example/getdeals.aspx";
-        private const string GetLogosUri = "https://www.dealservice.example/getlogos.aspx";
-        private const string GetDetailsUri = "https://www.dealservice.example/getdealdetail.aspx";
-        private const string GetDealIdsUri = "https://www.dealservice.example/Deals/SubscriberDeals.aspx";
+        private static readonly string GetDealsUri = Constants.DealServiceUrl + "/getdeals.aspx";
+        private static readonly string GetLogosUri = Constants.DealServiceUrl + "/getlogos.aspx";
+        private static readonly string GetDetailsUri = Constants.DealServiceUrl + "/getdealdetail.aspx";
+        private static readonly string GetDealIdsUri = Constants.DealServiceUrl + "/Deals/SubscriberDeals.aspx";
 
         private static string PersonalFolderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
         private const string DealsFileName = "deals.xml";

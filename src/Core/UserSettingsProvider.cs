@@ -19,8 +19,8 @@ namespace Core
         /// Stored in the personal folder beside deals.xml.
         /// </summary>
         private const string SettingsFileName = "usersettings.xml";
-        private const string GetSubscriptionUri = "https://www.dealservice.example/Subscriptions/SubscribeMobile.aspx?SubscriberType=2";
-        private const string RegisterSubscriberPNSUri = "https://www.dealservice.example/Subscriptions/UpdatePNS.aspx";
+        private static readonly string GetSubscriptionUri = Constants.DealServiceUrl + "/Subscriptions/SubscribeMobile.aspx?SubscriberType=2";
+        private static readonly string RegisterSubscriberPNSUri = Constants.DealServiceUrl + "/Subscriptions/UpdatePNS.aspx";
 
         private static string PersonalFolderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BrideRel.Tests
+{
+    [CollectionDefinition("device")]
+    public class DeviceCollection : ICollectionFixture<Device>
+    {
+    }
+
+    /// <summary>
+    /// The device the tests run on: a scratch home whose Documents folder is the app's Personal
+    /// folder, and the deal service stand-in on loopback, both set before Core is first touched.
+    /// </summary>
+    public class Device : IDisposable
+    {
+        public static readonly string Folder = Path.Combine(Path.GetTempPath(), "briderel-tests-" + Guid.NewGuid().ToString("N"), "Documents");
+        private readonly Microsoft.AspNetCore.Builder.WebApplication service;
+
+        public Device()
+        {
+            Directory.CreateDirectory(Folder);
+            Environment.SetEnvironmentVariable("HOME", Path.GetDirectoryName(Folder));
+            service = DealService.Service.Create(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
+            service.StartAsync().Wait();
+            Environment.SetEnvironmentVariable("DEALSERVICE_URL", service.Urls.First());
+        }
+
+        /// <summary>
+        /// A fresh install: the app's files are gone and nothing is loaded in memory.
+        /// </summary>
+        public static void Reset()
+        {
+            foreach (var entry in Directory.GetFileSystemEntries(Folder))
+            {
+                if (Directory.Exists(entry))
+                    Directory.Delete(entry, true);
+                else
+                    File.Delete(entry);
+            }
+            foreach (var name in new[] { "_Settings", "_Deals" })
+                typeof(Core.Constants).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        public void Dispose()
+        {
+            service.StopAsync().Wait();
+            Directory.Delete(Path.GetDirectoryName(Folder), true);
+        }
+    }
+}
