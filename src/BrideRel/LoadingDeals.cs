@@ -21,10 +21,10 @@ namespace BrideRel
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            SetContentView(Resource.Layout.loading_deals);
+            SetContentView(Resource.Layout.activity_loading_deals);
 
-            pb = (ProgressBar)FindViewById(Resource.Id.progressBar1);
-            message = (TextView)FindViewById<TextView>(Resource.Id.txtLookingForDeals);
+            pb = (ProgressBar)FindViewById(Resource.Id.progressBar);
+            message = (TextView)FindViewById<TextView>(Resource.Id.textViewLoadingMessage);
 
             ProgressTimer = new Timer();
             ProgressTimer.Interval = 1000;

@@ -4,7 +4,6 @@ using Gcm.Client;
 
 using Android.App;
 using Android.Content;
-using Android.Media;
 using Android.Util;
 
 namespace BrideRel
@@ -58,12 +57,13 @@ namespace BrideRel
 
         protected override void OnRegistered(Context context, string registrationId)
         {
-            // Settings are written to the device only when the registration id is new or has
-            // changed.
+            // Settings are written to the device and the id handed to the deal service only when the
+            // registration id is new or has changed.
             if (string.IsNullOrEmpty(Core.Constants.Settings.PushNotificationServerID) || !Core.Constants.Settings.PushNotificationServerID.Equals(registrationId))
             {
                 Core.Constants.Settings.PushNotificationServerID = registrationId;
                 Core.UserSettingsProvider.SaveUserSettingsToDevice();
+                Core.UserSettingsProvider.RegisterSubscribersPNS();
             }
             Log.Debug("NotificationReceiver", "Registered Device to GCM");
 
@@ -93,7 +93,7 @@ namespace BrideRel
                     .SetContentIntent(pendingIntent)
                     .SetContentTitle("New Deal From SOLROTIA")
                     .SetContentText(msg)
-                    .SetSmallIcon(Resource.Drawable.solrotia_land)
+                    .SetSmallIcon(Resource.Drawable.SOLROTIA)
                     .SetDefaults(NotificationDefaults.Sound | NotificationDefaults.Vibrate);
 
                 // The deal id doubles as the notification id, so a second alert for the same deal

@@ -80,7 +80,13 @@ namespace BrideRel.Tests
             Assert.Null(DealProvider.GetDealDetailsAsync("102").LongMessage);
 
             Subscribe();
-            var deal = DealProvider.GetDealDetailsAsync("102");
+            var completed = 0;
+            Statics.GetDealDetailsAsyncHandler count = message => completed++;
+            Statics.OnGetDealDetailsAsyncComplete += count;
+            var deal = Statics.GetDetailsAsync("102").Result;
+            Statics.OnGetDealDetailsAsyncComplete -= count;
+
+            Assert.Equal(1, completed);
 
             Assert.Same(Constants.Deals[0], deal);
             Assert.Equal("Harbor Bakery", deal.CompanyTitleLong);

@@ -20,15 +20,37 @@ namespace BrideRel.Tests
     public class Device : IDisposable
     {
         public static readonly string Folder = Path.Combine(Path.GetTempPath(), "briderel-tests-" + Guid.NewGuid().ToString("N"), "Documents");
-        private readonly Microsoft.AspNetCore.Builder.WebApplication service;
+        private static Microsoft.AspNetCore.Builder.WebApplication service;
 
         public Device()
         {
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("HOME", Path.GetDirectoryName(Folder));
-            service = DealService.Service.Create(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
-            service.StartAsync().Wait();
+            StartService("http://127.0.0.1:0");
             Environment.SetEnvironmentVariable("DEALSERVICE_URL", service.Urls.First());
+        }
+
+        private static void StartService(string url)
+        {
+            service = DealService.Service.Create(new[] { "--urls", url, "--Logging:LogLevel:Default=Warning" });
+            service.StartAsync().Wait();
+        }
+
+        /// <summary>
+        /// Runs the action while the deal service is down, then starts it again at its address.
+        /// </summary>
+        public static void WithServiceDown(Action action)
+        {
+            var url = service.Urls.First();
+            service.StopAsync().Wait();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                StartService(url);
+            }
         }
 
         /// <summary>

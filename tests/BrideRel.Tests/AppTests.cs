@@ -1,0 +1,211 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.Locations;
+using Android.Widget;
+using Core;
+using Gcm.Client;
+using WindowsAzure.Messaging;
+using Xunit;
+
+namespace BrideRel.Tests
+{
+    /// <summary>
+    /// The app's own classes as the stand-in phone runs them, from a fresh install.
+    /// </summary>
+    [Collection("device")]
+    public class AppTests
+    {
+        private static NotificationManager Notifications
+        {
+            get { return (NotificationManager)Application.Context.GetSystemService(Context.NotificationService); }
+        }
+
+        private static Activity Top
+        {
+            get { return Application.Activities.Last(); }
+        }
+
+        /// <summary>
+        /// The user backs out of the app, it is installed afresh and started.
+        /// </summary>
+        private static void StartApp()
+        {
+            while (Application.Activities.Any())
+                Top.Finish();
+            Device.Reset();
+            lock (NotificationHub.Registrations)
+                NotificationHub.Registrations.Clear();
+            Application.Launch(typeof(Splash).Assembly);
+        }
+
+        private static void Push(string dealId, string message)
+        {
+            Application.Context.SendBroadcast(new Intent(GcmClient.MessageAction).PutExtra("message", message).PutExtra("dealid", dealId));
+        }
+
+        private static void Fix(double latitude, double longitude)
+        {
+            var locations = (LocationManager)Application.Context.GetSystemService(Context.LocationService);
+            foreach (var provider in locations.GetProviders(true))
+                locations.SetTestProviderLocation(provider, new Location(provider) { Latitude = latitude, Longitude = longitude });
+        }
+
+        private static string[] Rows(Activity summary)
+        {
+            var list = summary.FindViewById<ListView>(Resource.Id.listViewDeals);
+            return Enumerable.Range(0, list.Adapter.Count).Select(i => (string)list.Adapter.GetItem(i)).ToArray();
+        }
+
+        /// <summary>
+        /// Waits for the hub's registration of this device, made in the background, to hold the
+        /// tags.
+        /// </summary>
+        private static void WaitForHubTags(params string[] tags)
+        {
+            var deadline = DateTime.Now.AddSeconds(10);
+            while (true)
+            {
+                lock (NotificationHub.Registrations)
+                {
+                    if (NotificationHub.Registrations.TryGetValue(Constants.Settings.PushNotificationServerID, out var registered) && registered.SequenceEqual(tags))
+                        return;
+                }
+                Assert.True(DateTime.Now < deadline, "hub tags never became " + string.Join(",", tags));
+                Thread.Sleep(50);
+            }
+        }
+
+        [Fact]
+        public void StartSubscribesRegistersAndOpensSummary()
+        {
+            StartApp();
+
+            var saved = UserSettingsProvider.GetUserSettingsFromDevice();
+            Assert.False(string.IsNullOrEmpty(saved.SubscriptionId));
+            Assert.False(string.IsNullOrEmpty(saved.PushNotificationServerID));
+            Assert.NotEmpty(DealProvider.GetPendingDealIDs());
+            WaitForHubTags();
+            Assert.Contains(typeof(LocationService), Application.Services.Keys);
+            var summary = Assert.Single(Application.Activities);
+            Assert.IsType<Summary>(summary);
+            Assert.Empty(Rows(summary));
+            Assert.Equal(Android.Views.ViewStates.Visible, summary.FindViewById(Resource.Id.emptyList).Visibility);
+            Assert.True(Statics.AppIsInForeGround);
+        }
+
+        [Fact]
+        public void PushInBackgroundPostsNotificationThatOpensTheDeal()
+        {
+            StartApp();
+            Application.Home();
+
+            Push("101", "Two croissants for one");
+
+            Assert.Equal(new[] { "101" }, UserSettingsProvider.GetUserSettingsFromDevice().PendingDealIds);
+            var notification = Notifications.Posted[101];
+            Assert.Equal("Two croissants for one", notification.Text);
+            Assert.Equal(Resource.Drawable.SOLROTIA, notification.SmallIcon);
+
+            Assert.True(Notifications.Tap(101));
+
+            Assert.DoesNotContain(101, Notifications.Posted.Keys);
+            Assert.IsType<Summary>(Top);
+            Assert.Equal("Harbor Bakery\nPier St\nTwo croissants for one\nThis deal will expire at 06:00 PM", Assert.Single(Rows(Top)));
+            Assert.Empty(Constants.Settings.PendingDealIds);
+            Assert.NotNull(Statics.GetLogoFromDevice("1"));
+            Assert.Null(Constants.Settings.CachedLogos.Single().LogoBytes);
+        }
+
+        [Fact]
+        public void PushWhileSummaryIsInFrontRefreshesIt()
+        {
+            StartApp();
+            var first = Top;
+
+            Push("102", "Free coffee with any cake");
+
+            Assert.DoesNotContain(102, Notifications.Posted.Keys);
+            Assert.NotSame(first, Top);
+            Assert.DoesNotContain(first, Application.Activities);
+            Assert.StartsWith("Harbor Bakery\nPier St\nFree coffee with any cake", Assert.Single(Rows(Top)));
+            Assert.True(Statics.AppIsInForeGround);
+        }
+
+        [Fact]
+        public void LocationFixSavesPostalCodeAndRegistersHubTags()
+        {
+            StartApp();
+            Constants.Settings.TwentyOne = true;
+
+            Fix(47.6120, -122.3310);
+
+            Assert.Equal("98101", UserSettingsProvider.GetUserSettingsFromDevice().LastKnownZipCode);
+            WaitForHubTags("98101", "Over21");
+
+            Fix(0, 0);
+
+            Assert.Equal("98101", Constants.Settings.LastKnownZipCode);
+
+            Constants.Settings.UseCurrentLocation = false;
+            Statics.RegisterToHub(Application.Context);
+            var deadline = DateTime.Now.AddSeconds(10);
+            while (NotificationHub.Registrations.ContainsKey(Constants.Settings.PushNotificationServerID))
+            {
+                Assert.True(DateTime.Now < deadline);
+                Thread.Sleep(50);
+            }
+        }
+
+        [Fact]
+        public void CheckForNewContentKeepsNewDealIdsPending()
+        {
+            Device.Reset();
+            Constants.Settings.SubscriptionId = UserSettingsProvider.GetSubscriptionId();
+            Constants.Settings.PushNotificationServerID = "pns-" + Guid.NewGuid().ToString("N");
+            UserSettingsProvider.RegisterSubscribersPNS();
+            Constants.Deals.Add(new Deal { DealID = "101" });
+            Constants.Settings.PendingDealIds.Add("102");
+
+            Assert.True(Statics.CheckForNewContent());
+            Assert.Equal(new[] { "102", "103" }, UserSettingsProvider.GetUserSettingsFromDevice().PendingDealIds);
+            Assert.False(Statics.CheckForNewContent());
+
+            Device.WithServiceDown(() =>
+            {
+                var e = Assert.Throws<Exception>(() => Statics.CheckForNewContent());
+                Assert.Equal("Unable to contact the servers right now.", e.Message);
+                Assert.NotNull(e.InnerException);
+            });
+        }
+
+        [Fact]
+        public void LogoCacheWritesOnceAndReadsBack()
+        {
+            Device.Reset();
+            var blank = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAYAAABytg0kAAAABHNCSVQICAgIfAhkiAAAABVJREFUCJlj/P///38GBgYGJgYoAAA9+AQA2XyARgAAAABJRU5ErkJggg==");
+
+            Assert.True(Statics.SaveLogoToDevice(new Logo { LocationID = "5", LogoBytes = blank }));
+            Assert.NotNull(Statics.GetLogoFromDevice("5"));
+            Assert.False(Statics.SaveLogoToDevice(new Logo { LocationID = "5", LogoBytes = blank }));
+            Assert.False(Statics.SaveLogoToDevice(new Logo { LocationID = "6", LogoBytes = new byte[] { 1, 2, 3 } }));
+            Assert.Null(Statics.GetLogoFromDevice("6"));
+        }
+
+        [Fact]
+        public async Task WithCancellationGivesResultOrCancels()
+        {
+            Assert.Equal(7, await Task.FromResult(7).WithCancellation(CancellationToken.None));
+
+            var never = new TaskCompletionSource<int>().Task;
+            await Assert.ThrowsAsync<OperationCanceledException>(() => never.WithCancellation(new CancellationToken(true)));
+
+            var failed = Task.FromException<int>(new InvalidOperationException("own"));
+            await Assert.ThrowsAsync<InvalidOperationException>(() => failed.WithCancellation(CancellationToken.None));
+        }
+    }
+}
