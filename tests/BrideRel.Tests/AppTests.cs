@@ -62,22 +62,22 @@ namespace BrideRel.Tests
         }
 
         /// <summary>
-        /// Waits for the hub's registration of this device, made in the background, to hold the
-        /// tags.
+        /// Waits for what the app does in the background, such as registering with the hub.
         /// </summary>
-        private static void WaitForHubTags(params string[] tags)
+        private static void WaitFor(Func<bool> condition)
         {
             var deadline = DateTime.Now.AddSeconds(10);
-            while (true)
+            while (!condition())
             {
-                lock (NotificationHub.Registrations)
-                {
-                    if (NotificationHub.Registrations.TryGetValue(Constants.Settings.PushNotificationServerID, out var registered) && registered.SequenceEqual(tags))
-                        return;
-                }
-                Assert.True(DateTime.Now < deadline, "hub tags never became " + string.Join(",", tags));
+                Assert.True(DateTime.Now < deadline, "timed out");
                 Thread.Sleep(50);
             }
+        }
+
+        private static bool HubTagsAre(params string[] tags)
+        {
+            lock (NotificationHub.Registrations)
+                return NotificationHub.Registrations.TryGetValue(Constants.Settings.PushNotificationServerID, out var registered) && registered.SequenceEqual(tags);
         }
 
         [Fact]
@@ -89,7 +89,7 @@ namespace BrideRel.Tests
             Assert.False(string.IsNullOrEmpty(saved.SubscriptionId));
             Assert.False(string.IsNullOrEmpty(saved.PushNotificationServerID));
             Assert.NotEmpty(DealProvider.GetPendingDealIDs());
-            WaitForHubTags();
+            WaitFor(() => HubTagsAre());
             Assert.Contains(typeof(LocationService), Application.Services.Keys);
             var summary = Assert.Single(Application.Activities);
             Assert.IsType<Summary>(summary);
@@ -145,7 +145,7 @@ namespace BrideRel.Tests
             Fix(47.6120, -122.3310);
 
             Assert.Equal("98101", UserSettingsProvider.GetUserSettingsFromDevice().LastKnownZipCode);
-            WaitForHubTags("98101", "Over21");
+            WaitFor(() => HubTagsAre("98101", "Over21"));
 
             Fix(0, 0);
 
@@ -153,21 +153,14 @@ namespace BrideRel.Tests
 
             Constants.Settings.UseCurrentLocation = false;
             Statics.RegisterToHub(Application.Context);
-            var deadline = DateTime.Now.AddSeconds(10);
-            while (NotificationHub.Registrations.ContainsKey(Constants.Settings.PushNotificationServerID))
-            {
-                Assert.True(DateTime.Now < deadline);
-                Thread.Sleep(50);
-            }
+            WaitFor(() => { lock (NotificationHub.Registrations) return !NotificationHub.Registrations.ContainsKey(Constants.Settings.PushNotificationServerID); });
         }
 
         [Fact]
         public void CheckForNewContentKeepsNewDealIdsPending()
         {
             Device.Reset();
-            Constants.Settings.SubscriptionId = UserSettingsProvider.GetSubscriptionId();
-            Constants.Settings.PushNotificationServerID = "pns-" + Guid.NewGuid().ToString("N");
-            UserSettingsProvider.RegisterSubscribersPNS();
+            Device.Subscribe();
             Constants.Deals.Add(new Deal { DealID = "101" });
             Constants.Settings.PendingDealIds.Add("102");
 

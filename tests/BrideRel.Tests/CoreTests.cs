@@ -15,19 +15,12 @@ namespace BrideRel.Tests
             Device.Reset();
         }
 
-        private static void Subscribe()
-        {
-            Constants.Settings.SubscriptionId = UserSettingsProvider.GetSubscriptionId();
-            Constants.Settings.PushNotificationServerID = "pns-" + Guid.NewGuid().ToString("N");
-            UserSettingsProvider.RegisterSubscribersPNS();
-        }
-
         [Fact]
         public void SubscriptionGetsIdAndDealsForItsPns()
         {
             Assert.Empty(DealProvider.GetPendingDealIDs());
 
-            Subscribe();
+            Device.Subscribe();
 
             Assert.False(string.IsNullOrEmpty(Constants.Settings.SubscriptionId));
             Assert.NotEqual(Constants.Settings.SubscriptionId, UserSettingsProvider.GetSubscriptionId());
@@ -42,7 +35,7 @@ namespace BrideRel.Tests
             Assert.Equal(3, Constants.Settings.PendingDealIds.Count);
             Assert.Empty(Constants.Deals);
 
-            Subscribe();
+            Device.Subscribe();
             DealProvider.GetDealsAsync();
 
             Assert.Equal(new[] { "101", "104" }, Constants.Deals.Select(d => d.DealID));
@@ -61,7 +54,7 @@ namespace BrideRel.Tests
         [Fact]
         public void GetDealsAsksOnlyForMissingOrNewerLogos()
         {
-            Subscribe();
+            Device.Subscribe();
             Constants.Settings.CachedLogos.Add(new Logo { LocationID = "1", LogoTimestamp = new DateTime(2026, 11, 2, 9, 0, 0) });
             Constants.Settings.CachedLogos.Add(new Logo { LocationID = "2", LogoTimestamp = new DateTime(2026, 11, 1) });
             Constants.Settings.TwentyOne = true;
@@ -79,7 +72,7 @@ namespace BrideRel.Tests
             Constants.Deals.Add(new Deal { DealID = "102" });
             Assert.Null(DealProvider.GetDealDetailsAsync("102").LongMessage);
 
-            Subscribe();
+            Device.Subscribe();
             var completed = 0;
             Statics.GetDealDetailsAsyncHandler count = message => completed++;
             Statics.OnGetDealDetailsAsyncComplete += count;

@@ -69,6 +69,16 @@ namespace BrideRel.Tests
                 typeof(Core.Constants).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
+        /// <summary>
+        /// The device subscribes and hands the service a new push id.
+        /// </summary>
+        public static void Subscribe()
+        {
+            Core.Constants.Settings.SubscriptionId = Core.UserSettingsProvider.GetSubscriptionId();
+            Core.Constants.Settings.PushNotificationServerID = "pns-" + Guid.NewGuid().ToString("N");
+            Core.UserSettingsProvider.RegisterSubscribersPNS();
+        }
+
         public void Dispose()
         {
             service.StopAsync().Wait();
