@@ -27,8 +27,6 @@ string line;
 while ((line = Console.ReadLine()) != null)
 {
     var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-    var id = 0;
-    double latitude = 0, longitude = 0;
     switch (words.FirstOrDefault())
     {
         case null:
@@ -36,12 +34,12 @@ while ((line = Console.ReadLine()) != null)
         case "screen" when words.Length == 1:
             Screen();
             break;
-        case "location" when words.Length == 3 && double.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out latitude)
-            && double.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out longitude):
+        case "location" when words.Length == 3 && double.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude)
+            && double.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude):
             foreach (var provider in locations.GetProviders(true))
                 locations.SetTestProviderLocation(provider, new Location(provider) { Latitude = latitude, Longitude = longitude });
             break;
-        case "push" when words.Length >= 3 && int.TryParse(words[1], out id):
+        case "push" when words.Length >= 3 && int.TryParse(words[1], out _):
             Application.Context.SendBroadcast(new Intent(GcmClient.MessageAction).PutExtra("dealid", words[1]).PutExtra("message", string.Join(" ", words.Skip(2))));
             break;
         case "notifications" when words.Length == 1:
@@ -53,7 +51,7 @@ while ((line = Console.ReadLine()) != null)
                     Console.WriteLine("(no notifications)");
             }
             break;
-        case "tap" when words.Length == 2 && int.TryParse(words[1], out id):
+        case "tap" when words.Length == 2 && int.TryParse(words[1], out var id):
             if (!notifications.Tap(id))
                 Console.WriteLine("no notification " + id);
             break;

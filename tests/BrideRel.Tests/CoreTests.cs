@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Core;
 using Xunit;
 
@@ -67,7 +68,7 @@ namespace BrideRel.Tests
         }
 
         [Fact]
-        public void GetDealDetailsFillsLongFieldsOnlyWithSubscription()
+        public async Task GetDealDetailsFillsLongFieldsOnlyWithSubscription()
         {
             Constants.Deals.Add(new Deal { DealID = "102" });
             Assert.Null(DealProvider.GetDealDetailsAsync("102").LongMessage);
@@ -76,7 +77,7 @@ namespace BrideRel.Tests
             var completed = 0;
             Statics.GetDealDetailsAsyncHandler count = message => completed++;
             Statics.OnGetDealDetailsAsyncComplete += count;
-            var deal = Statics.GetDetailsAsync("102").Result;
+            var deal = await Statics.GetDetailsAsync("102");
             Statics.OnGetDealDetailsAsyncComplete -= count;
 
             Assert.Equal(1, completed);
