@@ -8,7 +8,7 @@ namespace BrideRel
     /// Hands GCM's registrations and messages to PushHandlerService.
     /// </summary>
     [BroadcastReceiver]
-    [IntentFilter(new string[] { "com.google.android.c2dm.intent.RECEIVE", "com.google.android.c2dm.intent.REGISTRATION" })]
+    [IntentFilter(new string[] { GcmClient.MessageAction, GcmClient.RegistrationAction })]
     public class NotificationReceiver : GcmBroadcastReceiverBase<PushHandlerService>
     {
         public static string[] senderIDs = new string[] { Statics.SenderID };
