@@ -53,18 +53,26 @@ namespace BrideRel
         #region Push Notification Tag Management
         public static async void RegisterToHub(Context ctx)
         {
-            await Task.Run(() =>
-                {
-                    NotificationHub hub = new NotificationHub(NotificationHubName, NotificationHubEndpoint, ctx);
-                    // Every registration for this server ID is removed first, so when location use
-                    // is off the device ends up with no tags at all.
-                    hub.UnregisterAll(Constants.Settings.PushNotificationServerID);
+            try
+            {
+                await Task.Run(() =>
+                    {
+                        NotificationHub hub = new NotificationHub(NotificationHubName, NotificationHubEndpoint, ctx);
+                        // Every registration for this server ID is removed first, so when location use
+                        // is off the device ends up with no tags at all.
+                        hub.UnregisterAll(Constants.Settings.PushNotificationServerID);
 
 
-                    if (Constants.Settings.UseCurrentLocation)
-                        hub.Register(Constants.Settings.PushNotificationServerID, Constants.Settings.NotificationHubTags.ToArray());
-                });
-            Log.Debug("NotificationReceiver", "Registerd Device to HUB");
+                        if (Constants.Settings.UseCurrentLocation)
+                            hub.Register(Constants.Settings.PushNotificationServerID, Constants.Settings.NotificationHubTags.ToArray());
+                    });
+                Log.Debug("NotificationReceiver", "Registerd Device to HUB");
+            }
+            catch (Exception e)
+            {
+                // A failed registration is logged; the next location update registers again.
+                Log.Error("NotificationReceiver", "Unable to register device to HUB. " + e.Message);
+            }
         }
         #endregion
 
@@ -103,9 +111,8 @@ namespace BrideRel
                     System.IO.Directory.CreateDirectory(LogoPath);
                 }
 
-                // FileMode.CreateNew throws if a logo for this LocationID is already on disk; the
-                // catch then returns false, so that entry's LogoBytes stay set.
-                using (var fs = new FileStream(System.IO.Path.Combine(LogoPath, logo.LocationID), FileMode.CreateNew))
+                // FileMode.Create overwrites an older logo for this LocationID already on disk.
+                using (var fs = new FileStream(System.IO.Path.Combine(LogoPath, logo.LocationID), FileMode.Create))
                 {
                     img.Compress(Bitmap.CompressFormat.Jpeg, 100, fs);
                 }
@@ -134,7 +141,15 @@ namespace BrideRel
 
         public static async void GetDealsAsync()
         {            
-            DealProvider.GetDealsAsync();
+            try
+            {
+                DealProvider.GetDealsAsync();
+            }
+            catch (Exception e)
+            {
+                // Offline, the saved deals are shown and the pending ids wait for the next load.
+                Log.Error("Statics", "Unable to get deals. " + e.Message);
+            }
             var logos = Constants.Settings.CachedLogos.Where(cl=>cl.LogoBytes!=null);
             if (logos.Any())
             {

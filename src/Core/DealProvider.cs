@@ -122,8 +122,9 @@ namespace Core
                                 LogoBytes = Convert.FromBase64String(l.SelectSingleNode("Logo").InnerText)
                             };
 
-                            // Adds without removing the older logo for the same LocationID;
-                            // FirstOrDefault above returns the earliest cached entry.
+                            // The older logo for the same LocationID is replaced, so FirstOrDefault
+                            // above finds the newest one.
+                            Constants.Settings.CachedLogos.RemoveAll(c => c.LocationID.Equals(newLogo.LocationID));
                             Constants.Settings.CachedLogos.Add(newLogo);
                         }
                     }

@@ -74,6 +74,49 @@ namespace BrideRel.Tests
             }
         }
 
+        /// <summary>
+        /// Where an async void method posts its continuations and what it throws, as an app's
+        /// main thread would; what it throws is recorded instead of ending the process.
+        /// </summary>
+        private class RecordingContext : SynchronizationContext
+        {
+            public readonly System.Collections.Concurrent.ConcurrentQueue<Exception> Thrown = new System.Collections.Concurrent.ConcurrentQueue<Exception>();
+            public volatile bool Completed;
+
+            public static RecordingContext Around(Action action)
+            {
+                var context = new RecordingContext();
+                var previous = Current;
+                SetSynchronizationContext(context);
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    SetSynchronizationContext(previous);
+                }
+                return context;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                try
+                {
+                    d(state);
+                }
+                catch (Exception e)
+                {
+                    Thrown.Enqueue(e);
+                }
+            }
+
+            public override void OperationCompleted()
+            {
+                Completed = true;
+            }
+        }
+
         private static bool HubTagsAre(params string[] tags)
         {
             lock (NotificationHub.Registrations)
@@ -119,6 +162,17 @@ namespace BrideRel.Tests
             Assert.Empty(Constants.Settings.PendingDealIds);
             Assert.NotNull(Statics.GetLogoFromDevice("1"));
             Assert.Null(Constants.Settings.CachedLogos.Single().LogoBytes);
+
+            // Offline, the tap still opens the saved deals and the new id waits for the next load.
+            Application.Home();
+            Push("102", "Free coffee with any cake");
+            RecordingContext context = null;
+            Device.WithServiceDown(() => context = RecordingContext.Around(() => Notifications.Tap(102)));
+
+            Assert.Empty(context.Thrown);
+            Assert.IsType<Summary>(Top);
+            Assert.Single(Rows(Top));
+            Assert.Equal(new[] { "102" }, UserSettingsProvider.GetUserSettingsFromDevice().PendingDealIds);
         }
 
         [Fact]
@@ -154,6 +208,12 @@ namespace BrideRel.Tests
             Constants.Settings.UseCurrentLocation = false;
             Statics.RegisterToHub(Application.Context);
             WaitFor(() => { lock (NotificationHub.Registrations) return !NotificationHub.Registrations.ContainsKey(Constants.Settings.PushNotificationServerID); });
+
+            // Before GCM has given a push id the hub refuses the registration; the app keeps running.
+            Constants.Settings.PushNotificationServerID = null;
+            var context = RecordingContext.Around(() => Statics.RegisterToHub(Application.Context));
+            WaitFor(() => context.Completed);
+            Assert.Empty(context.Thrown);
         }
 
         [Fact]
@@ -177,14 +237,14 @@ namespace BrideRel.Tests
         }
 
         [Fact]
-        public void LogoCacheWritesOnceAndReadsBack()
+        public void LogoCacheWritesAndReadsBack()
         {
             Device.Reset();
             var blank = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAYAAABytg0kAAAABHNCSVQICAgIfAhkiAAAABVJREFUCJlj/P///38GBgYGJgYoAAA9+AQA2XyARgAAAABJRU5ErkJggg==");
 
             Assert.True(Statics.SaveLogoToDevice(new Logo { LocationID = "5", LogoBytes = blank }));
             Assert.NotNull(Statics.GetLogoFromDevice("5"));
-            Assert.False(Statics.SaveLogoToDevice(new Logo { LocationID = "5", LogoBytes = blank }));
+            Assert.True(Statics.SaveLogoToDevice(new Logo { LocationID = "5", LogoBytes = blank }));
             Assert.False(Statics.SaveLogoToDevice(new Logo { LocationID = "6", LogoBytes = new byte[] { 1, 2, 3 } }));
             Assert.Null(Statics.GetLogoFromDevice("6"));
         }

@@ -64,7 +64,8 @@ namespace BrideRel.Tests
             DealProvider.GetDealsAsync();
 
             Assert.Equal(new[] { "102", "103" }, Constants.Deals.Select(d => d.DealID));
-            Assert.Equal(new[] { "1", "2", "2" }, Constants.Settings.CachedLogos.Select(l => l.LocationID));
+            Assert.Equal(new[] { "1", "2" }, Constants.Settings.CachedLogos.Select(l => l.LocationID));
+            Assert.Equal(new DateTime(2026, 11, 20, 14, 30, 0), Constants.Settings.CachedLogos[1].LogoTimestamp);
         }
 
         [Fact]
