@@ -251,12 +251,12 @@ namespace Core
         /// </summary>
         public static void SaveDealsToDevice(List<Deal> deals)
         {
-            string fly = Path.Combine(PersonalFolderPath, DealsFileName);
-            XmlSerializer xsSubmit = new XmlSerializer(typeof(List<Deal>));
+            string filePath = Path.Combine(PersonalFolderPath, DealsFileName);
+            XmlSerializer serializer = new XmlSerializer(typeof(List<Deal>));
 
-            using (TextWriter writer = new StreamWriter(fly, false))
+            using (TextWriter writer = new StreamWriter(filePath, false))
             {
-                xsSubmit.Serialize(writer, deals);
+                serializer.Serialize(writer, deals);
             }
 
         }
@@ -267,11 +267,11 @@ namespace Core
         /// </summary>
         public static List<Deal> GetDealsFromDevice()
         {
-            string fly = Path.Combine(PersonalFolderPath, DealsFileName);
+            string filePath = Path.Combine(PersonalFolderPath, DealsFileName);
 
-            if (File.Exists(fly))
+            if (File.Exists(filePath))
             {
-                using (TextReader reader = new StreamReader(fly))
+                using (TextReader reader = new StreamReader(filePath))
                 {
                     try
                     {

@@ -30,13 +30,13 @@ namespace Core
         /// </summary>
         public static void SaveUserSettingsToDevice()
         {
-            string fly = Path.Combine(PersonalFolderPath, SettingsFileName);
+            string filePath = Path.Combine(PersonalFolderPath, SettingsFileName);
 
-            XmlSerializer xsSubmit = new XmlSerializer(typeof(UserSettings));
+            XmlSerializer serializer = new XmlSerializer(typeof(UserSettings));
 
-            using (TextWriter writer = new StreamWriter(fly))
+            using (TextWriter writer = new StreamWriter(filePath))
             {
-                xsSubmit.Serialize(writer, Constants.Settings);
+                serializer.Serialize(writer, Constants.Settings);
             }
 
         }
@@ -49,14 +49,14 @@ namespace Core
         {
             try
             {
-                string fly = Path.Combine(PersonalFolderPath, SettingsFileName);
+                string filePath = Path.Combine(PersonalFolderPath, SettingsFileName);
 
-                if (System.IO.File.Exists(fly))
+                if (System.IO.File.Exists(filePath))
                 {
-                    using (FileStream stream = new FileStream(fly, FileMode.Open, FileAccess.Read))
+                    using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                     {
-                        XmlSerializer xsSubmit = new XmlSerializer(typeof(UserSettings));
-                        return (UserSettings)xsSubmit.Deserialize(stream);
+                        XmlSerializer serializer = new XmlSerializer(typeof(UserSettings));
+                        return (UserSettings)serializer.Deserialize(stream);
                     }
                 }
 
