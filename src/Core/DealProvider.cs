@@ -54,17 +54,17 @@ namespace Core
                 if (dealResult != null)
                 {
                     var newDeals = dealResult.SelectNodes("/deals/deal");
-                    foreach (XmlNode wd in newDeals)
+                    foreach (XmlNode dealNode in newDeals)
                     {
                         var newDeal = new Deal()
                         {
-                            DealID = wd.SelectSingleNode("DealID").InnerText,
-                            CompanyTitle = wd.SelectSingleNode("CompanyName").InnerText,
-                            ShortMessage = wd.SelectSingleNode("ShortText").InnerText,
-                            ShortAddress = wd.SelectSingleNode("Location").InnerText,
-                            ExpirationTime = DateTime.Parse(wd.SelectSingleNode("Expiration").InnerText),
-                            LocationID = wd.SelectSingleNode("LocationID").InnerText,
-                            LogoTimestamp = DateTime.Parse(wd.SelectSingleNode("LogoTimestamp").InnerText)
+                            DealID = dealNode.SelectSingleNode("DealID").InnerText,
+                            CompanyTitle = dealNode.SelectSingleNode("CompanyName").InnerText,
+                            ShortMessage = dealNode.SelectSingleNode("ShortText").InnerText,
+                            ShortAddress = dealNode.SelectSingleNode("Location").InnerText,
+                            ExpirationTime = DateTime.Parse(dealNode.SelectSingleNode("Expiration").InnerText),
+                            LocationID = dealNode.SelectSingleNode("LocationID").InnerText,
+                            LogoTimestamp = DateTime.Parse(dealNode.SelectSingleNode("LogoTimestamp").InnerText)
                         };
 
                         // Expiry is judged against local device time when the deal is fetched, not
@@ -79,9 +79,9 @@ namespace Core
                             newDeal.IsExpired = true;
                         }
 
-                        if ((wd.SelectSingleNode("Status") != null))
+                        if (dealNode.SelectSingleNode("Status") != null)
                         {
-                            newDeal.Status = (wd.SelectSingleNode("Status").InnerText);
+                            newDeal.Status = dealNode.SelectSingleNode("Status").InnerText;
                         }
 
                         // A location is requested when it has no cached logo or when the server's
