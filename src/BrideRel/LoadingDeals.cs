@@ -24,7 +24,7 @@ namespace BrideRel
             SetContentView(Resource.Layout.activity_loading_deals);
 
             pb = (ProgressBar)FindViewById(Resource.Id.progressBar);
-            message = (TextView)FindViewById<TextView>(Resource.Id.textViewLoadingMessage);
+            message = FindViewById<TextView>(Resource.Id.textViewLoadingMessage);
 
             ProgressTimer = new Timer();
             ProgressTimer.Interval = 1000;

@@ -79,8 +79,7 @@ namespace Core
                 { "AppID", Constants.AppId }
             };
             var subscriptionResult = HttpPost(formValues, GetSubscriptionUri).DocumentElement;
-            string result = subscriptionResult.SelectSingleNode("/MobileSubscriber").SelectSingleNode("SubscriberID").InnerText;
-            return result;
+            return subscriptionResult.SelectSingleNode("/MobileSubscriber").SelectSingleNode("SubscriberID").InnerText;
         }
 
         /// <summary>
